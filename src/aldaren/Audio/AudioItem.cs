@@ -32,10 +32,10 @@ namespace aldaren.Audio
         {
             if (Group != null)
             {
-                return Group.Name + ":" + Status + ":" + AudioClipSettings.Clip.name + ":" + Source.name;
+                return Group.Name + ":" + Status + ":" + AudioClipSettings.Clip.name + ":" + Source?.name;
             }
 
-            return AudioClipSettings.Name + ":" + Status + ":" + Source.name;
+            return AudioClipSettings.Name + ":" + Status + ":" + Source?.name;
         }
         /// <summary>
         /// The source goes back to the manager's pool only while a manager exists; Source may be
