@@ -23,7 +23,7 @@ public class ExampleScene
     /// <summary>0.3 s of loud sound at the microphone's 44.1 kHz.</summary>
     static readonly float[] Burst = Enumerable.Repeat(0.5f, 13230).ToArray();
 
-    string shown = "";
+    string shown;
 
     public static ExampleScene Build()
     {
@@ -36,14 +36,14 @@ public class ExampleScene
 
         var cannonball = GameObject.CreatePrefab("Cannonball");
         cannonball.AddComponent<Rigidbody>();
-        cannonball.AddComponent<TimedDestroy>().destroyTime = 3f;
+        cannonball.AddComponent<TimedDestroy>().destroyTime = 2f;
         var explosion = GameObject.CreatePrefab("Explosion");
         explosion.AddComponent<TimedDestroy>().destroyTime = 1f;
 
         var hull = new GameObject("Ship");
         var body = hull.AddComponent<Rigidbody>();
         body.mass = 10f;
-        body.drag = 0.5f;
+        body.drag = 0.1f;
         body.angularDrag = 3f;
         var ship = scene.Ship = hull.AddComponent<Ship>();
         ship.ForcePosition = new GameObject("ForcePosition").transform;

@@ -8,10 +8,7 @@ namespace UnityEngine.Windows.Speech
 {
     public enum ConfidenceLevel
     {
-        High,
-        Medium,
-        Low,
-        Rejected
+        High
     }
 
     public struct PhraseRecognizedEventArgs
