@@ -15,7 +15,7 @@ namespace UnityEngine
         internal float[] data;
 
         public int samples { get; private set; }
-        public int frequency { get; private set; }
+        internal int frequency;
         public float length => samples / (float)frequency;
 
         /// <summary>A silent clip of lengthSamples samples.</summary>
