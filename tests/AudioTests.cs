@@ -93,6 +93,9 @@ public class AudioTests : SceneTest
     public void SequenceGroupPlaysInOrderAndRestartsWhenItLoops()
     {
         Group("Steps", Mode.Sequence, loop: true);
+        AudioManager.PlayGroup("Steps").Stop();
+        Engine.Run(0.3f);
+        Assert.Empty(Playing);
         AudioManager.PlayGroup("Steps");
         Assert.Equal(new[] { a }, Playing);
         Engine.Run(0.3f);
@@ -156,6 +159,10 @@ public class AudioTests : SceneTest
         Assert.True(item.Source.isPlaying);
         item.Stop();
         Assert.False(item.Source.isPlaying);
+        var simulated = AudioManager.PlaySound(manager.Sounds[0], simulate: true);
+        simulated.Pause();
+        Assert.Equal(AudioStatus.Paused, simulated.Status);
+        simulated.Resume();
         Assert.Null(item.Source.GetComponent<AudioItemComponent>().AudioItem);
         Assert.Equal(new[] { AudioStatus.FadingOut, AudioStatus.FadingIn, AudioStatus.Paused, AudioStatus.Playing, AudioStatus.Stopped }, changes);
     }

@@ -57,7 +57,7 @@ namespace aldaren.Audio
             OnStatusChanged?.Invoke(Status, AudioStatus.Paused);
 
             Status = AudioStatus.Paused;
-            Source.Pause();
+            Source?.Pause();
         }
         /// <summary>
         /// Advances a fade by deltaTime / duration per frame, so time runs from 0 to 1 over
@@ -116,7 +116,7 @@ namespace aldaren.Audio
             OnStatusChanged?.Invoke(Status, AudioStatus.Playing);
 
             Status = AudioStatus.Playing;
-            Source.UnPause();
+            Source?.UnPause();
         }
     }
 }

@@ -109,6 +109,8 @@ namespace aldaren.Audio
 					// cross-fading, so the next clip fades in while this one fades out. Example: a
 					// 10 s clip with a 2 s cross-fade schedules the next clip at 8 s.
 					Instance.StartCoroutine(RunLater(() => {
+						// An item stopped before its clip ended ends the sequence.
+						if (ret.Status == AudioStatus.Stopped) return;
 						ret.FadeOut(audioGroup.CrossFadeDuration);
 						if (!simulate)
 						{
