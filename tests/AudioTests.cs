@@ -164,7 +164,7 @@ public class AudioTests : SceneTest
         Assert.Equal(AudioStatus.Paused, simulated.Status);
         simulated.Resume();
         Assert.Null(item.Source.GetComponent<AudioItemComponent>().AudioItem);
-        Assert.Equal(new[] { AudioStatus.FadingOut, AudioStatus.FadingIn, AudioStatus.Paused, AudioStatus.Playing, AudioStatus.Stopped }, changes);
+        Assert.Equal(new[] { AudioStatus.FadingOut, AudioStatus.Playing, AudioStatus.FadingIn, AudioStatus.Playing, AudioStatus.Paused, AudioStatus.Playing, AudioStatus.Stopped }, changes);
     }
 
     AudioPlayer Player(AudioPlayer.StartMode mode)

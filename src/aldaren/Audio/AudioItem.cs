@@ -70,9 +70,10 @@ namespace aldaren.Audio
                 // A duration of zero makes this step infinite, so the fade ends on the first
                 // frame.
                 time += Time.deltaTime / duration;
-                Source.volume = Mathf.Lerp(0, 1, time);
-                if (Source.volume >= 1)
+                Source.volume = Mathf.Lerp(0, AudioClipSettings.Volume, time);
+                if (Source.volume >= AudioClipSettings.Volume)
                 {
+                    OnStatusChanged?.Invoke(Status, AudioStatus.Playing);
                     Status = AudioStatus.Playing;
                     onFadeInAction?.Invoke(this);
                 }
@@ -80,18 +81,20 @@ namespace aldaren.Audio
             else if (Status == AudioStatus.FadingOut)
             {
                 time += Time.deltaTime / duration;
-                Source.volume = Mathf.Lerp(1, 0, time);
+                Source.volume = Mathf.Lerp(AudioClipSettings.Volume, 0, time);
                 if (Source.volume <= 0)
                 {
                     // A finished fade-out also reports Playing; callers that need silence react in
                     // onFadeOutAction.
+                    OnStatusChanged?.Invoke(Status, AudioStatus.Playing);
                     Status = AudioStatus.Playing;
                     onFadeOutAction?.Invoke(this);
                 }
             }
         }
         /// <summary>
-        /// Starts from time 0 and full volume each call, so a second call restarts the fade.
+        /// Starts from time 0 and the configured volume each call, so a second call restarts the
+        /// fade.
         /// </summary>
         public AudioItem FadeOut(float duration, Action<AudioItem> onComplete = null)
         {
