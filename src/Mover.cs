@@ -11,7 +11,7 @@ public class Mover : MonoBehaviour
     {
         // Translate uses local space, so a rotated object moves along its own up axis, while the
         // limits check world Y.
-        gameObject.transform.Translate(MovingDirection * Time.smoothDeltaTime * speed);
+        gameObject.transform.Translate(MovingDirection * Time.fixedDeltaTime * speed);
 
         if (gameObject.transform.position.y > 3)
         {

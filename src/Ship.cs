@@ -74,7 +74,7 @@ public class Ship : MonoBehaviour, IDamageable
         rb = GetComponent<Rigidbody>();
         // Center of mass is set in the rigidbody's local offset from the cg transform, which keeps
         // the ship upright.
-        rb.centerOfMass = cg.position - transform.position;
+        rb.centerOfMass = transform.InverseTransformDirection(cg.position - transform.position);
         var pos = transform.position;
         pos.y = -FloatDepth;
         transform.position = pos;
@@ -170,8 +170,8 @@ public class Ship : MonoBehaviour, IDamageable
     }
 
     /// <summary>
-    /// async void so the explosion sequence can space spawns out. Each further hit at or below 0 HP
-    /// starts another sequence.
+    /// async void so the explosion sequence can space spawns out. Only the hit that takes the hit
+    /// points to 0 or below starts the sequence.
     /// </summary>
     public async void TakeDamage(int amount)
     {
@@ -183,7 +183,7 @@ public class Ship : MonoBehaviour, IDamageable
                 new Vector3((float)Hitpoints / (float)initialHitpoints, 1f, 1f);
         }
 
-        if (Hitpoints <= 0)
+        if (Hitpoints <= 0 && Hitpoints + amount > 0)
         {
             for (int i = 0; i < 10; i++)
             {

@@ -14,6 +14,8 @@ public class SpeechBubble : MonoBehaviour
     public TextMeshProUGUI text;
     public Image bubble;
 
+    private int _messageCount;
+
     private void OnEnable()
     {
         // Hidden until the first message; subscriptions here are paired with removals in OnDisable
@@ -36,16 +38,22 @@ public class SpeechBubble : MonoBehaviour
     }
     
     /// <summary>
-    /// async void, so overlapping calls are not cancelled. An earlier call's one-second timer can
-    /// clear a newer message early.
+    /// async void, so overlapping calls are not cancelled; only the newest call's one-second timer
+    /// clears the message.
     /// </summary>
     public async void ShowMessage(string message, bool scaleOut = true)
     {
+        var messageCount = ++_messageCount;
         AnimateIn();
 
         text.text = message;
 
         await System.Threading.Tasks.Task.Delay(System.TimeSpan.FromSeconds(1));
+
+        if (messageCount != _messageCount)
+        {
+            return;
+        }
 
         text.text = "";
 

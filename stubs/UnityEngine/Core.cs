@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float smoothDeltaTime => Engine.FrameTime;
         public static float fixedDeltaTime => Engine.FrameTime;
         public static float timeScale = 1f;
     }

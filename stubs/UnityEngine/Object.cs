@@ -168,5 +168,9 @@ namespace UnityEngine
 
         /// <summary>Moves in local space: the translation is turned by the rotation first.</summary>
         public void Translate(Vector3 translation) => position += rotation * translation;
+
+        /// <summary>Turns a world direction into this transform's local axes (the inverse of rotation).</summary>
+        public Vector3 InverseTransformDirection(Vector3 direction) =>
+            new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w) * direction;
     }
 }
