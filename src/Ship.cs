@@ -180,7 +180,7 @@ public class Ship : MonoBehaviour, IDamageable
         {
             // health bar anim
             HealthBar.transform.localScale =
-                new Vector3((float)Hitpoints / (float)initialHitpoints, 1f, 1f);
+                new Vector3((float)Hitpoints / initialHitpoints, 1f, 1f);
         }
 
         if (Hitpoints <= 0 && Hitpoints + amount > 0)
@@ -194,7 +194,7 @@ public class Ship : MonoBehaviour, IDamageable
 
             for (int i = 0; i < 5; i++)
             {
-                Instantiate(ExplosionPrefab, transform.position + (0.5f) * Random.onUnitSphere,
+                Instantiate(ExplosionPrefab, transform.position + 0.5f * Random.onUnitSphere,
                     Quaternion.identity);
             }
 
@@ -246,7 +246,7 @@ public class Ship : MonoBehaviour, IDamageable
         var floatScale = Mathf.Clamp(-transform.position.y + FloatDepth, 0f, 10f);
         // Lift scales with depth: at a depth equal to FloatDepth, 0.5 times this force balances
         // gravity. Depth is capped at 10.
-        var floatForce = -rb.mass * Physics.gravity.y * floatScale / (FloatDepth);
+        var floatForce = -rb.mass * Physics.gravity.y * floatScale / FloatDepth;
         rb.AddForceAtPosition(0.5f * floatForce * Vector3.up, transform.position,
             ForceMode.Force);
 

@@ -111,7 +111,7 @@ namespace aldaren.Audio
         {
             // A shallow copy: the clone shares the same Clip and mixer group objects as the
             // original.
-            return (AudioClipSettings)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
     }
 }
