@@ -38,7 +38,7 @@ public class AudioTests : SceneTest
     IEnumerable<AudioClip> Playing => manager.AudioPool.Where(s => s.isPlaying).Select(s => s.clip);
 
     [Fact]
-    public void A1_PlaysByNameClipOrSettingsOnAPooledSource()
+    public void PlaysByNameClipOrSettingsOnAPooledSource()
     {
         var byName = AudioManager.PlaySound("boom");
         Assert.True(byName.Source.isPlaying);
@@ -63,7 +63,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A2_PlayPathFindsAGroupClipOrASoundAndPlaysACopy()
+    public void PlayPathFindsAGroupClipOrASoundAndPlaysACopy()
     {
         var group = Group("Steps", Mode.Sequence);
         var fromGroup = AudioManager.PlayPath("Steps/b");
@@ -75,7 +75,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A3_RandomGroupsAndClipsByIndexOrName()
+    public void RandomGroupsAndClipsByIndexOrName()
     {
         var group = Group("Hits", Mode.Random, loop: true);
         var item = group.Play();
@@ -117,7 +117,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A4_StopPauseAndResumeBySourceClipOrAllAndReuseTheFreedSources()
+    public void StopPauseAndResumeBySourceClipOrAllAndReuseTheFreedSources()
     {
         var first = AudioManager.PlaySound("boom");
         AudioManager.PlaySound("boom");
@@ -140,7 +140,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A5_AnItemFadesOverItsDurationAndReportsEachStatusChange()
+    public void AnItemFadesOverItsDurationAndReportsEachStatusChange()
     {
         var item = AudioManager.PlaySound("boom");
         var changes = new List<AudioStatus>();
@@ -177,7 +177,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A6_AnAudioPlayerStartsAtStartAfterItsDelayOrWhenAsked()
+    public void AnAudioPlayerStartsAtStartAfterItsDelayOrWhenAsked()
     {
         var atStart = Player(AudioPlayer.StartMode.Start);
         var delayed = Player(AudioPlayer.StartMode.Delayed);
@@ -196,7 +196,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A7_UIElementsPlayOnPointerEventsOnlyWhileInteractable()
+    public void UIElementsPlayOnPointerEventsOnlyWhileInteractable()
     {
         var button = new GameObject("Button");
         var selectable = button.AddComponent<Selectable>();
@@ -214,7 +214,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A8_SettingsWriteJsonAndCloneShallowly()
+    public void SettingsWriteJsonAndCloneShallowly()
     {
         var settings = new AudioClipSettings { Name = "boom", Clip = boom, Volume = 0.5f };
         var json = JsonDocument.Parse(settings.ToString()).RootElement;
@@ -229,7 +229,7 @@ public class AudioTests : SceneTest
     }
 
     [Fact]
-    public void A9_StringsBecomeNonHuman()
+    public void StringsBecomeNonHuman()
     {
         Assert.Equal("big_boom_", StringUtil.ConvertStringToNonHuman("Big Boom!"));
     }

@@ -38,7 +38,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_VoiceCommandsSteerTheShip()
+    public void VoiceCommandsSteerTheShip()
     {
         Say("faster");
         Assert.Equal(1, Ship.CurrentSpeedStep);
@@ -72,14 +72,14 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_FireShootsEveryCannonInTheScene()
+    public void FireShootsEveryCannonInTheScene()
     {
         Say("fire");
         Assert.Equal(6, Clones("Cannonball").Length);
     }
 
     [Fact]
-    public void G3_UnlimitedPowerDestroysEveryEnemy()
+    public void UnlimitedPowerDestroysEveryEnemy()
     {
         Say("unlimited power");
         Assert.Empty(Object.FindObjectsOfType<Enemy>());
@@ -102,7 +102,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G4_RepliesToPhrasesAndIgnoresUnknownOnes()
+    public void RepliesToPhrasesAndIgnoresUnknownOnes()
     {
         Say("hello");
         Assert.DoesNotContain("hello", Log.ToString());
@@ -119,7 +119,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_MoraleRisesAndPlaysItsSound()
+    public void MoraleRisesAndPlaysItsSound()
     {
         Say("are");
         Assert.Equal(0.9f, scene.Happiness.happiness, 3);
@@ -128,7 +128,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_SpeakingShowsDotsAndTwoSecondsWithoutAKeywordHideThem()
+    public void SpeakingShowsDotsAndTwoSecondsWithoutAKeywordHideThem()
     {
         scene.Feed("an unknown phrase");
         Assert.Equal("...", Bubble);
@@ -140,7 +140,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_TheGamepadStepsTheSpeedTurnsAndFires()
+    public void TheGamepadStepsTheSpeedTurnsAndFires()
     {
         scene.Feed("press X");
         scene.Play(0.1f);
@@ -166,7 +166,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_TheHullFloatsAndDrivesTowardsItsSpeed()
+    public void TheHullFloatsAndDrivesTowardsItsSpeed()
     {
         Push(1f);
         Push(1f);
@@ -179,7 +179,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_DamageShowsOnTheBarAndDeathEndsTheGame()
+    public void DamageShowsOnTheBarAndDeathEndsTheGame()
     {
         int deaths = 0;
         Action died = () => deaths++;
@@ -206,7 +206,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G10_TheBubbleScalesInShowsASpeedChangeForASecondAndScalesOut()
+    public void TheBubbleScalesInShowsASpeedChangeForASecondAndScalesOut()
     {
         Push(1f);
         scene.Play(0.1f);
@@ -223,7 +223,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G11_MusicFadesInLoopedAndStopsWithItsObject()
+    public void MusicFadesInLoopedAndStopsWithItsObject()
     {
         var source = scene.Music.audioItem.Source;
         Assert.True(source.isPlaying && source.loop);
@@ -237,7 +237,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G12_TheMoverBobsBetweenItsHeights()
+    public void TheMoverBobsBetweenItsHeights()
     {
         var heights = Enumerable.Range(0, 125).Select(_ => { scene.Play(0.02f); return scene.BobbingEnemy.position.y; }).ToList();
         Assert.InRange(heights.Max(), 2.9f, 3.1f);
@@ -245,7 +245,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G13_CannonballsAreDestroyedAfterTheirTime()
+    public void CannonballsAreDestroyedAfterTheirTime()
     {
         Say("fire", 1.5f);
         Assert.NotEmpty(Clones("Cannonball"));
